@@ -1,0 +1,45 @@
+namespace UnityStandardAssets.ImageEffects
+{
+    public enum AAMode
+    {
+        /// <summary>
+        /// Explicit values keep stored settings tied to the same mode if the members are reordered.
+        /// </summary>
+        FXAA2 = 0,
+        FXAA3Console = 1,
+        FXAA1PresetA = 2,
+        FXAA1PresetB = 3,
+        NFAA = 4,
+        SSAA = 5,
+        DLAA = 6,
+    }
+
+    public enum BloomScreenBlendMode
+    {
+        /// <summary>
+        /// Explicit values keep settings that were already saved stable.
+        /// </summary>
+        Screen = 0,
+        Add = 1,
+    }
+
+    public enum HDRBloomMode
+    {
+        Auto = 0,
+        On = 1,
+        Off = 2,
+    }
+
+    public enum LensflareStyle34
+    {
+        Ghosting = 0,
+        Anamorphic = 1,
+        Combined = 2,
+    }
+
+    public enum TweakMode34
+    {
+        Basic = 0,
+        Complex = 1,
+    }
+}
