@@ -153,6 +153,12 @@ AudioSource.PlayClipAtPoint(btn_click , transform.position);
         // Back only hides the selection panel and does not change level_no.
         Selection_panel.SetActive(false);   
     }
+    IEnumerator loading()
+    {
+        // Shown while the level loads; the new scene takes it away.
+        loading_panel.SetActive(true);
+        yield break;
+    }
     IEnumerator tapManager()
     {
         // A finished first touch takes priority over a mouse release in the same frame.
