@@ -180,14 +180,14 @@ public class GamePlay : MonoBehaviour {
         yield return new WaitForSeconds(0.3f);
         float percentage = 0.0f;
         // With allowSceneActivation false, progress stops at 0.9 and isDone stays false until
-        // activation is allowed. For example, progress 0.45 fills the bar to 0.5 but shows "45%".
+        // activation is allowed. For example, progress 0.45 fills the bar to 0.5 and shows "50%".
         while (!load.isDone)
         {
             // Check if the load has finished
             if (load.progress < 0.9f)
             {
                 LoadingBar.fillAmount = load.progress / 0.9f;
-                percentage = load.progress * 100;
+                percentage = (load.progress / 0.9f) * 100;
                 LoadingBarTex.text = (int)percentage + "%";
             }
             else

@@ -301,10 +301,9 @@ public class UI_Manager : MonoBehaviour
 
     public void FinalDiscriptionCoin()
     {
-        // A strict greater-than test means the exact price is not enough. For example, 100 coins
-        // against a price of 100 gives 0 and shows "Not Enough Credit". The texts must hold
+        // The exact price is enough: 100 coins against a price of 100 leaves 0. The texts must hold
         // integers or int.Parse throws.
-        if (int.Parse(Coins.text) - int.Parse(Price.text) > 0)
+        if (int.Parse(Coins.text) - int.Parse(Price.text) >= 0)
         {
             DiscriptionText.text = "Your Current Credit Is " + Coins.text + "\n\rYou want to purchase " + Cars[CurrentActiveCarIndex].name + " for " + Price.text + "\n\r Your Remainig Credit Will Be " +  (int.Parse(Coins.text)-int.Parse(Price.text));
         }
@@ -366,7 +365,7 @@ public class UI_Manager : MonoBehaviour
     public void SaveSelectedVehicleAndAds()
     {
         Debug.Log("Ok");
-        // Does nothing while the button reads "Buy", so a locked car cannot be saved.
+        // A locked car is not saved: while the button reads "Buy", the store panel opens instead.
         if (SelectButton.transform.FindChild("Text").GetComponent<Text>().text == "Select")
         {
             //Saving The Current Selected Vehicle
@@ -375,13 +374,19 @@ public class UI_Manager : MonoBehaviour
             CarSelection.SetActive(false);
             LevelSelection.SetActive(true);
         }
+        else if (SelectButton.transform.FindChild("Text").GetComponent<Text>().text == "Buy")
+        {
+            CarParchasePanel.SetActive(true);
+            CoinInfoAndPrice();
+        }
     }
 
     public void UnlockViaCoin()
     {
-        // Unlocks the car without taking coins away; the balance stays as it was.
-        if(int.Parse(Coins.text) - int.Parse(Price.text)  > 0)
+        // The exact price is enough, as in FinalDiscriptionCoin.
+        if(int.Parse(Coins.text) - int.Parse(Price.text)  >= 0)
         {
+            PlayerPrefs.SetInt("Coins", int.Parse(Coins.text) - int.Parse(Price.text));
             PlayerPrefs.SetString("Vehicle" + CurrentActiveCarIndex, "Unlocked");
             //Unlock Car List
             CarsLocker();
@@ -423,8 +428,10 @@ public class UI_Manager : MonoBehaviour
         }
         else
         {
+            Will_ToAndroid.ShowVideoAD();
             AdsResult[2].SetActive(false);
             AdsResult[2].SetActive(true);
+            StartCoroutine(AddCoins(50));
         }
     }
 
@@ -544,7 +551,7 @@ public class UI_Manager : MonoBehaviour
             if (load.progress < 0.9f)
             {
                 LoadingBar.fillAmount = load.progress / 0.9f;
-                percentage = load.progress * 100;
+                percentage = (load.progress / 0.9f) * 100;
                 LoadingBarTex.text = (int)percentage + "%";
             }
             else
