@@ -264,7 +264,7 @@ public static class Game
         Click("Pause", controls, () => { gamePlay.Pause(); pauseMenu.SetActive(true); });
         Click("Resume", pauseMenu, () => { pauseMenu.SetActive(false); gamePlay.Resume(); });
         Click("Restart", pauseMenu, gamePlay.Restart);
-        Click("Next", pauseMenu, gamePlay.Next);
+        Click("Next", controls, gamePlay.Next);
         Click("Menu", pauseMenu, gamePlay.MainMenu);
         Click("Levels", pauseMenu, () => { levels.SetActive(true); gamePlay.Locker(); });
         gamePlay.Levels = Named(Enumerable.Range(2, 9), "", levels);

@@ -86,6 +86,7 @@ public class GamePlay : MonoBehaviour {
         int LevelNumber = int.Parse(PlayerPrefs.GetString("Level"));
         LevelNumber++;
         PlayerPrefs.SetString("Level", LevelNumber.ToString());
+        PlayerPrefs.SetString("Level" + LevelNumber, "Unlocked");
         // Delayed so the click handler returns before res starts loading the scene.
         Invoke("res", 0.1f);
     }
