@@ -24,6 +24,11 @@ public partial class ADHelperActive : MonoBehaviour {
     void  Start  ()
     {
     }
+    void Update()
+    {
+        // Reads this frame's tap or click on the 3D buttons.
+        StartCoroutine(tapManager());
+    }
     void OnEnable()
      {
 
