@@ -55,7 +55,7 @@ public static class Game
             return;
         }
         string name = word.Length > 1 ? word[1] : "";
-        var target = Engine.objects.FirstOrDefault(o => o.name == name && o.activeInHierarchy && (word[0] != "click" || o.GetComponent<Button>() != null));
+        var target = Find(name);
         if ((word[0] == "click" || word[0] == "move") && target == null)
         {
             Console.WriteLine("nothing active is called " + name);
@@ -67,7 +67,7 @@ public static class Game
             {
                 case "click":
                     EventSystem.current.currentSelectedGameObject = target;
-                    target.GetComponent<Button>().onClick();
+                    target.GetComponent<Button>()?.onClick();
                     break;
                 case "tap":
                     Input.mouseUp = true;

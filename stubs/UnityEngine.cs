@@ -404,7 +404,6 @@ namespace UnityEngine
 
     public enum TouchPhase
     {
-        Began,
         Ended
     }
 
