@@ -48,7 +48,7 @@ public partial class ADHelperActive : MonoBehaviour {
                      }
                  case ADType.广告视频接口:
                      {
-                         Will_ToAndroid.ShowAD();
+                         Will_ToAndroid.ShowVideoAD();
                          Debug.Log("所挂物体的名字" + this.transform.name + "      视频广告");
                          break;
                      }
@@ -221,13 +221,13 @@ AudioSource.PlayClipAtPoint(btn_click , transform.position);
         Vector3 startingScale = _btn.transform.localScale;
         Vector3 destinationScale = startingScale * 1.1f;
         float timer = 0.0f;
-        // The grow phase takes about one second of frame time. Mathf.SmoothStep clamps t to 0..1,
-        // so an overshooting timer holds the target scale. For example, a scale of (1,1,1) grows
-        // to (1.1,1.1) and z is left as it is.
+        // The grow phase takes about one second of frame time. The timer steps before the scale is
+        // set and Mathf.SmoothStep clamps t to 0..1, so the last step lands on the target scale.
+        // For example, a scale of (1,1,1) grows to (1.1,1.1) and z is left as it is.
         while(timer <= 1.0f)
         {
-            _btn.transform.localScale = new Vector3(Mathf.SmoothStep(startingScale.x, destinationScale.x, timer), Mathf.SmoothStep(startingScale.y, destinationScale.y, timer), _btn.transform.localScale.z);
             timer += Time.deltaTime;
+            _btn.transform.localScale = new Vector3(Mathf.SmoothStep(startingScale.x, destinationScale.x, timer), Mathf.SmoothStep(startingScale.y, destinationScale.y, timer), _btn.transform.localScale.z);
             yield return null;
         }
 
@@ -238,8 +238,8 @@ AudioSource.PlayClipAtPoint(btn_click , transform.position);
         {
             while (timer <= 1.0f)
             {
-                _btn.transform.localScale = new Vector3(Mathf.SmoothStep(destinationScale.x, startingScale.x, timer), Mathf.SmoothStep(destinationScale.y, startingScale.y, timer), _btn.transform.localScale.z);
                 timer += Time.deltaTime;
+                _btn.transform.localScale = new Vector3(Mathf.SmoothStep(destinationScale.x, startingScale.x, timer), Mathf.SmoothStep(destinationScale.y, startingScale.y, timer), _btn.transform.localScale.z);
                 yield return null;
             }
         }

@@ -201,11 +201,11 @@ public class UI_Manager : MonoBehaviour
         }
         // Expects CurrentActiveCarIndex to be inside Cars; a saved index past the end throws here.
         Cars[CurrentActiveCarIndex].SetActive(true);
-        if (CurrentActiveCarIndex == 0)
+        // Only indices 1 to 4 have hint text; the other cars show none.
+        if (CurrentActiveCarIndex == 0 || CurrentActiveCarIndex > 4)
         {
             InfoText.text = string.Empty;
         }
-        // Only indices 1 to 4 have hint text, so other cars keep the text from the last car shown.
         if (CurrentActiveCarIndex == 1)
         {
             InfoText.text = "通过关卡3可以使用";

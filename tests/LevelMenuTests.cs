@@ -4,11 +4,11 @@ using Xunit;
 public class LevelMenuTests : PlayerTest
 {
     [Theory]
-    [InlineData(ADType.广告接口, true, 1)]
-    [InlineData(ADType.广告视频接口, true, 1)]
-    [InlineData(ADType.退出接口, true, 0)]
-    [InlineData(ADType.广告接口, false, 0)]
-    public void A1_AnAdShowsEachTimeTheLevelMenuIsEnabledWhileTheManagerExists(ADType type, bool manager, int adsEachTime)
+    [InlineData(ADType.广告接口, true, "an ad", 1)]
+    [InlineData(ADType.广告视频接口, true, "a video ad", 1)]
+    [InlineData(ADType.退出接口, true, "ad", 0)]
+    [InlineData(ADType.广告接口, false, "ad", 0)]
+    public void A1_AnAdShowsEachTimeTheLevelMenuIsEnabledWhileTheManagerExists(ADType type, bool manager, string ad, int adsEachTime)
     {
         Item("LevelMenu").GetComponent<ADHelperActive>().AdTypeSelect = type;
         if (!manager)
@@ -18,7 +18,7 @@ public class LevelMenuTests : PlayerTest
         Run("click Modes");
         Item("LevelMenu").SetActive(false);
         Run("click Modes");
-        Assert.Equal(2 * adsEachTime, Count("an ad would show"));
+        Assert.Equal(2 * adsEachTime, Count(ad + " would show"));
     }
 
     [Theory]
@@ -54,6 +54,15 @@ public class LevelMenuTests : PlayerTest
         Assert.Equal(mode, PlayerPrefs.GetString("gameMode"));
         Assert.Equal(1 + ads, Count("an ad would show"));
         Assert.False(Engine.quit);
+    }
+
+    [Fact]
+    public void A4_APulsedButtonReturnsToItsScaleAtThirtyFramesASecond()
+    {
+        Run("click Modes");
+        Time.timeScale = 2;
+        Run("tap 1 0", "wait 2", "tap 1 0", "wait 2");
+        Assert.Equal(1, Item("Button-03").transform.localScale.x);
     }
 
     [Fact]
