@@ -7,11 +7,11 @@ public class MainCar : MonoBehaviour
 
     void OnEnable()
     {
-        // Re-enabling within one second queues another Fu call.
-        Invoke(nameof(Fu), 1);
+        // Re-enabling within one second queues another ShowMainCar call.
+        Invoke(nameof(ShowMainCar), 1);
     }
 
-    void Fu()
+    void ShowMainCar()
     {
         Debug.Log("Not Working");
         mainCar.SetActive(true);
