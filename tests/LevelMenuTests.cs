@@ -8,7 +8,7 @@ public class LevelMenuTests : PlayerTest
     [InlineData(ADType.广告视频接口, true, "a video ad", 1)]
     [InlineData(ADType.退出接口, true, "ad", 0)]
     [InlineData(ADType.广告接口, false, "ad", 0)]
-    public void A1_AnAdShowsEachTimeTheLevelMenuIsEnabledWhileTheManagerExists(ADType type, bool manager, string ad, int adsEachTime)
+    public void AnAdShowsEachTimeTheLevelMenuIsEnabledWhileTheManagerExists(ADType type, bool manager, string ad, int adsEachTime)
     {
         Item("LevelMenu").GetComponent<ADHelperActive>().AdTypeSelect = type;
         if (!manager)
@@ -24,7 +24,7 @@ public class LevelMenuTests : PlayerTest
     [Theory]
     [InlineData("level_1", 1, 2)]
     [InlineData("level_3", 3, 4)]
-    public void A2_ALevelButtonShowsTheLoadingPanelAndLoadsLevelPlusOne(string button, int level, int scene)
+    public void ALevelButtonShowsTheLoadingPanelAndLoadsLevelPlusOne(string button, int level, int scene)
     {
         Run("click Modes");
         var panel = Item("loading_panel");
@@ -36,7 +36,7 @@ public class LevelMenuTests : PlayerTest
     }
 
     [Fact]
-    public void A3_BackHidesTheSelectionPanel()
+    public void BackHidesTheSelectionPanel()
     {
         Run("click Modes", "click Back");
         Assert.Null(Game.Find("Selection_panel"));
@@ -47,7 +47,7 @@ public class LevelMenuTests : PlayerTest
     [InlineData("Button-01", -3, "FREEPLAY", 0)]
     [InlineData("Button-02", -1, "CAREER", 1)]
     [InlineData("Button-03", 1, "", 1)]
-    public void A4_ATappedButtonPulsesAndSetsItsModeOrShowsAnAd(string name, int x, string mode, int ads)
+    public void ATappedButtonPulsesAndSetsItsModeOrShowsAnAd(string name, int x, string mode, int ads)
     {
         Run("click Modes", "tap " + x + " 0", "wait 0.5");
         Assert.True(Item(name).transform.localScale.x > 1.01f);
@@ -57,7 +57,7 @@ public class LevelMenuTests : PlayerTest
     }
 
     [Fact]
-    public void A4_APulsedButtonReturnsToItsScaleAtThirtyFramesASecond()
+    public void APulsedButtonReturnsToItsScaleAtThirtyFramesASecond()
     {
         Run("click Modes");
         Time.timeScale = 2;
@@ -66,7 +66,7 @@ public class LevelMenuTests : PlayerTest
     }
 
     [Fact]
-    public void A4_TheFourthButtonExitsAfterItsSecond()
+    public void TheFourthButtonExitsAfterItsSecond()
     {
         Run("click Modes", "tap 3 0", "wait 0.9");
         Assert.False(Engine.quit);
@@ -75,7 +75,7 @@ public class LevelMenuTests : PlayerTest
     }
 
     [Fact]
-    public void A4_ATapOnEmptySpaceDoesNothing()
+    public void ATapOnEmptySpaceDoesNothing()
     {
         Run("click Modes", "tap 0 0", "wait 0.5");
         Assert.Equal(1, Count("an ad would show"));

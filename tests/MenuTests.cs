@@ -6,7 +6,7 @@ using Xunit;
 public class MenuTests : PlayerTest
 {
     [Fact]
-    public void M1_FirstStartGivesCoinsTurnsSoundOnAndShowsTheMenu()
+    public void FirstStartGivesCoinsTurnsSoundOnAndShowsTheMenu()
     {
         Assert.Equal(100, PlayerPrefs.GetInt("Coins"));
         Assert.Contains("CoinText \"100\"", Output.ToString());
@@ -21,7 +21,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M2_SoundTurnsOffAndBackOn()
+    public void SoundTurnsOffAndBackOn()
     {
         Run("click Sound");
         Assert.Equal("Sound Off", TextOf("Sound"));
@@ -36,7 +36,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M3_BrowsingShowsOneCarHidesTheArrowsAtTheEndsAndClearsTheHintOfASelectableCar()
+    public void BrowsingShowsOneCarHidesTheArrowsAtTheEndsAndClearsTheHintOfASelectableCar()
     {
         Run("click Play");
         Assert.Null(Game.Find("Previous"));
@@ -61,7 +61,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M4_ALockedCarOpensTheStoreAndASelectableOneTheLevels()
+    public void ALockedCarOpensTheStoreAndASelectableOneTheLevels()
     {
         Run("click Play", "click Next", "click SelectButton");
         Assert.NotNull(Game.Find("CarParchasePanel"));
@@ -75,7 +75,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M5_BuyingWithTheExactPriceUnlocksTheCarAndTakesTheCoins()
+    public void BuyingWithTheExactPriceUnlocksTheCarAndTakesTheCoins()
     {
         Run("click Play", "click Next", "click SelectButton", "click PayCoins");
         Assert.EndsWith("Your Remainig Credit Will Be 0", TextOf("DiscriptionText"));
@@ -90,7 +90,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M5_TooFewCoinsBuyNothing()
+    public void TooFewCoinsBuyNothing()
     {
         Run("click Play", "click Next", "click Next", "click SelectButton", "click PayCoins");
         Assert.Equal("Not Enough Credit", TextOf("DiscriptionText"));
@@ -101,14 +101,14 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M6_TheInAppOfferNamesTheCar()
+    public void TheInAppOfferNamesTheCar()
     {
         Run("click Play", "click Next", "click SelectButton", "click PayIAP");
         Assert.Equal("\n\rYou want to purchase Car2 for  Rs 100/- ", TextOf("DiscriptionText"));
     }
 
     [Fact]
-    public void M7_AnAdGivesCoinsOnlineAndTheNoInternetPopupOffline()
+    public void AnAdGivesCoinsOnlineAndTheNoInternetPopupOffline()
     {
         Run("offline", "click WatchAd");
         Assert.NotNull(Item("NoInternet").GetComponent<Animator>().runtimeAnimatorController);
@@ -121,7 +121,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M8_OnlyTheFirstLevelIsOpenAndThePressedOneIsSaved()
+    public void OnlyTheFirstLevelIsOpenAndThePressedOneIsSaved()
     {
         Run("click Play", "click SelectButton");
         Assert.Null(Game.Find("2"));
@@ -132,7 +132,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M9_TheControlIsSavedAndTheLoadingBarLeadsToTheRace()
+    public void TheControlIsSavedAndTheLoadingBarLeadsToTheRace()
     {
         Run("click Play", "click SelectButton", "click 1", "click Steering", "wait 0.5");
         Assert.Equal("Steering", PlayerPrefs.GetString("ControlType"));
@@ -144,7 +144,7 @@ public class MenuTests : PlayerTest
     }
 
     [Fact]
-    public void M10_RateOpensTheStorePageOnlyOnline()
+    public void RateOpensTheStorePageOnlyOnline()
     {
         Run("offline", "click Rate");
         Assert.Equal(0, Count("OpenURL"));
@@ -156,7 +156,7 @@ public class MenuTests : PlayerTest
     [Theory]
     [InlineData("key Escape")]
     [InlineData("click Quit")]
-    public void M11_ExitQuitsAndSavesTheDay(string command)
+    public void ExitQuitsAndSavesTheDay(string command)
     {
         Run(command);
         Assert.True(Engine.quit);

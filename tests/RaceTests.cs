@@ -12,7 +12,7 @@ public class RaceTests : PlayerTest
     [InlineData("Button", false, false)]
     [InlineData("Tilt", true, false)]
     [InlineData("Steering", false, true)]
-    public void R1_TheControlTypeSetsTheSteeringFlags(string control, bool accelerometer, bool wheel)
+    public void TheControlTypeSetsTheSteeringFlags(string control, bool accelerometer, bool wheel)
     {
         RCC_Settings.Instance.useAccelerometerForSteering = !accelerometer;
         RCC_Settings.Instance.useSteeringWheelForSteering = !wheel;
@@ -24,7 +24,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R2_PauseStopsTimeAndResumeBringsTheControlsBackAfterATenthOfASecond()
+    public void PauseStopsTimeAndResumeBringsTheControlsBackAfterATenthOfASecond()
     {
         Race();
         Run("click Pause");
@@ -43,7 +43,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R3_RestartShowsTheLoadingBarAndStartsTheRaceAgain()
+    public void RestartShowsTheLoadingBarAndStartsTheRaceAgain()
     {
         Race();
         Run("click Pause", "click Restart", "wait 0.5");
@@ -56,7 +56,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R4_NextAfterLevelThreeOpensLevelFourInTheLevelChoice()
+    public void NextAfterLevelThreeOpensLevelFourInTheLevelChoice()
     {
         Race();
         for (int level = 2; level <= 4; level++)
@@ -72,7 +72,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R5_MenuShowsAnAdAndLoadsTheMenuWithTheSavedCar()
+    public void MenuShowsAnAdAndLoadsTheMenuWithTheSavedCar()
     {
         Run("click Play", "click Next", "click SelectButton", "click PayCoins", "click Confirm", "click SelectButton");
         Race();
@@ -88,7 +88,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R6_TheRaceLevelListOpensOnlyTheWonLevels()
+    public void TheRaceLevelListOpensOnlyTheWonLevels()
     {
         Race();
         Run("click Next", "wait 1", "click Pause", "click Levels");
@@ -99,7 +99,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R7_TheMainCarAppearsOneSecondAfterItsHolder()
+    public void TheMainCarAppearsOneSecondAfterItsHolder()
     {
         Race();
         Assert.Null(Game.Find("PlayerCar"));
@@ -112,7 +112,7 @@ public class RaceTests : PlayerTest
     [InlineData(true, false, true, false)]
     [InlineData(false, false, true, true)]
     [InlineData(false, true, false, false)]
-    public void R8_TheEventFiresOnEnteringAsItsFlagsAllow(bool isTrigger, bool onTrigger, bool onCollision, bool fires)
+    public void TheEventFiresOnEnteringAsItsFlagsAllow(bool isTrigger, bool onTrigger, bool onCollision, bool fires)
     {
         Race();
         Run("wait 1");
@@ -125,7 +125,7 @@ public class RaceTests : PlayerTest
     }
 
     [Fact]
-    public void R9_TheExplosionStopsTheWalkerAndPushesOnlyTheBodiesInReach()
+    public void TheExplosionStopsTheWalkerAndPushesOnlyTheBodiesInReach()
     {
         Race();
         Run("wait 1", "move PlayerCar 6 0 0", "move Walker 0 0 0");
